@@ -63,7 +63,7 @@ namespace IxmeLor
         /// <summary>
         /// SMbus address
         /// </summary>
-        private uint pmbus_addr = (uint)0x4B;
+        public uint pmbus_addr = (uint)0x4B;
 
         /// <summary>
         /// register data bind
@@ -109,7 +109,7 @@ namespace IxmeLor
         private bool button04Is = false;
         private bool buttonReadAllIs = false;
         private bool buttonWriteAllIs = false;
-        private string str = "qqqqqqq";
+        public string str = "qqqqqqq";
         private bool WatchdogAutoRset = false;
         private bool sum;
         private int resi;
@@ -225,7 +225,7 @@ namespace IxmeLor
 
             // Must be set before the monitor thread starts, because its first pass calls
             // CheckUSBStatus at once.
-            pMBus = GALVEREX.PMBus;
+            pMBus = MITAZO.GALVEREX.PMBus;
             MessageLabel1.DataContext = mstate;
             MessageLabel2.DataContext = mstate;
             mstate.IsbottomCvsOpen = true;
@@ -1804,7 +1804,7 @@ namespace IxmeLor
 
             // The CHG_TMR and REG02[0] lines in this block are fixed text and do not follow the
             // current controls.
-            s_Other += "**** \r\n";
+            s_Other = "**** \r\n";
 
             s_Other += "**** REG00[4]:Charge Enable\r\n";
 
