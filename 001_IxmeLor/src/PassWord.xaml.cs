@@ -23,15 +23,13 @@ namespace IxmeLor
                 MessageBox.Show("Wrong password");
                 return;
             }
-            Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
-            dlg.DefaultExt = ".txt";
-            dlg.Filter = "Text documents (.txt)|*.txt";
-            if (dlg.ShowDialog() != true)
+            string fileName = Save.ChooseTextFile();
+            if (fileName == null)
             {
                 return;
             }
             main.OTP();
-            System.IO.File.WriteAllText(dlg.FileName, main.s_otp + main.s_Other + main.s_otp1);
+            System.IO.File.WriteAllText(fileName, main.s_otp + main.s_Other + main.s_otp1);
             Close();
         }
     }

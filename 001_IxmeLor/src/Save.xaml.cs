@@ -18,12 +18,21 @@ namespace IxmeLor
             this.main = main;
         }
 
-        private void Save_Click(object sender, RoutedEventArgs e)
+        /// <summary>
+        /// Asks where to write a text file; null when the user cancels.
+        /// </summary>
+        internal static string ChooseTextFile()
         {
             Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
             dlg.DefaultExt = ".txt";
             dlg.Filter = "Text documents (.txt)|*.txt";
-            if (dlg.ShowDialog() != true)
+            return dlg.ShowDialog() == true ? dlg.FileName : null;
+        }
+
+        private void Save_Click(object sender, RoutedEventArgs e)
+        {
+            string fileName = ChooseTextFile();
+            if (fileName == null)
             {
                 return;
             }
@@ -36,7 +45,7 @@ namespace IxmeLor
                 text.Append(main.Title + "\t0x" + main.pmbus_addr.ToString("X2") + "\tREG0" + i + "\t0x0" + i + "\t"
                     + Convert.ToString(value, 2).PadLeft(8, '0') + "\t0x" + value.ToString("X2") + "\t" + value + "\r\n");
             }
-            System.IO.File.WriteAllText(dlg.FileName, text.ToString());
+            System.IO.File.WriteAllText(fileName, text.ToString());
             Close();
         }
     }
