@@ -33,7 +33,8 @@ namespace MITAZO.Tests
         [InlineData("silabs", "unknown")]
         public void WithoutAnAcceptedKit_ReadsGiveZeroAndWritesFalse(string kit, string serial)
         {
-            PMBus bus = Kit.Plug<PMBus>(kit, serial);
+            Kit.Use(kit, serial);
+            PMBus bus = new PMBus();
 
             Assert.False(bus.CheckUSBStatus());
             Assert.False(bus.IsSiliconLabMCUOpen);
