@@ -68,11 +68,12 @@ int WriteWord(unsigned addr, unsigned char reg, unsigned short data)
     return cy_write(addr, reg, b, 2);
 }
 
-/* The driver makes the PEC of a write itself, so the chip always finds it right. */
-int Write_Command_PEC(unsigned count, unsigned addr, unsigned char reg, unsigned short data, int pec_en)
+/* Sends the low bytes of the first count slots. */
+int WriteCommand_5023(unsigned count, unsigned addr, unsigned char reg,
+                      unsigned short d1, unsigned short d2, unsigned short d3)
 {
-    unsigned char b[2] = { (unsigned char)data, (unsigned char)(data >> 8) };
-    return count <= 2 && cy_write(addr, reg, b, count);
+    unsigned char b[3] = { d1, d2, d3 };
+    return count <= 3 && cy_write(addr, reg, b, count);
 }
 
 int Read_Command_PEC(unsigned count, unsigned addr, unsigned char reg, unsigned char *bufout, int pec_en)

@@ -1,3 +1,4 @@
+using System;
 using MITAZO.USB;
 using MITAZO.USB.Formatter;
 using Xunit;
@@ -83,14 +84,13 @@ namespace MITAZO.Tests
         }
 
         [Fact]
-        public void ThreeBytes_OnCypress_AreAWordFollowedByItsPec()
+        public void ThreeBytes_OnCypress_ComeBackLowByteFirst()
         {
             PMBus bus = Kit.Plug<PMBus>("cypress");
 
             Assert.True(bus.Write3Byte(Chip, 0x30, 0x56, 0x34, 0x12, 3));
 
-            uint pec = FormatterCore.BlockCRC(new byte[] { 0x96, 0x30, 0x97, 0x56, 0x34 });
-            Assert.Equal(0x3456u | pec << 16, bus.Read3Byte(Chip, 0x30));
+            Assert.Equal(0x123456u, bus.Read3Byte(Chip, 0x30));
         }
 
         [Theory]
@@ -112,11 +112,31 @@ namespace MITAZO.Tests
         }
 
         [Fact]
+        public void Block_OnSiliconLabs_LongerThanTheReply_KeepsWhatArrived()
+        {
+            PMBus bus = Kit.Plug<PMBus>("silabs");
+            byte[] data = new byte[19];
+            for (int i = 0; i < data.Length; i++)
+            {
+                data[i] = (byte)(i + 1);
+            }
+            Assert.True(bus.BlockWrite(Chip, 0x42, 19, data, false));
+
+            // The 20-byte reply holds the command echo, the count and the first 18 bytes.
+            byte[] expected = new byte[19];
+            expected[0] = 19;
+            Array.Copy(data, 0, expected, 1, 18);
+            Assert.Equal(expected, bus.BlockRead(Chip, 0x42, false, 19));
+        }
+
+        [Fact]
         public void BlockRead_OnCypress_ReadsEachLengthBandAndNothingOutsideThem()
         {
             PMBus bus = Kit.Plug<PMBus>("cypress");
             byte[] data = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
             Assert.True(bus.BlockWrite(Chip, 0x50, 10, data, false));
+            Assert.True(bus.BlockWrite(Chip, 0x51, 3, new byte[] { 0x11, 0x22, 0x33 }, false));
+            Assert.Equal(new byte[] { 3, 0x11, 0x22, 0x33 }, bus.BlockRead(Chip, 0x51, false, 4));
 
             byte[] onTheBus = { 10, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 };
             for (uint count = 1; count <= 11; count++)

@@ -71,8 +71,8 @@ namespace MITAZO.USB
             }
         }
         /// <summary>
-        /// Closes only the adapter marked open and leaves the flags as they are, so bus calls still
-        /// route to it until CheckUSBStatus runs again.
+        /// Closes only the adapter marked open and clears both flags, so bus calls return false or 0
+        /// until CheckUSBStatus opens an adapter again.
         /// </summary>
         public void CloseDevice()
         {
@@ -86,13 +86,15 @@ namespace MITAZO.USB
                 {
                     Siliconlab.CloseDevice();
                 }
+                isCypressMCUOpen = false;
+                isSiliconLabMCUOpen = false;
             }
         }
 
         /// <summary>
         /// Detects the adapter: Cypress is tried first unless Silicon Labs is already open, then
-        /// Silicon Labs is probed only if Cypress did not open. Returns true if either is open, or
-        /// if a final Cypress open succeeds.
+        /// Silicon Labs is probed only if Cypress did not open, then Cypress once more if neither
+        /// is open. Returns true if either is open.
         /// </summary>
         public virtual bool CheckUSBStatus()
         {
@@ -123,11 +125,10 @@ namespace MITAZO.USB
                     }
                 }
 
-                // This last Cypress open does not update isCypressMCUOpen, so a true result here
-                // still leaves every bus method returning false or 0.
                 if (!isCypressMCUOpen && !isSiliconLabMCUOpen)
                 {
-                    if (!Cypress.OpenDevice())
+                    isCypressMCUOpen = Cypress.OpenDevice();
+                    if (!isCypressMCUOpen)
                     {
                         result =  false;
                     }
@@ -236,8 +237,7 @@ namespace MITAZO.USB
         }
 
         /// <summary>
-        /// On Cypress only data1 and data2 are sent as one 16-bit word with PEC, so data3 and
-        /// byte_num are ignored there. For example, data1=0x34 and data2=0x12 give 0x1234.
+        /// Sends the first byte_num of data1, data2 and data3, data1 first, on either adapter.
         /// </summary>
         public bool Write3Byte(uint pmbus_addr_int, byte register_code, byte data1, byte data2, byte data3, byte byte_num)
         {
@@ -246,8 +246,7 @@ namespace MITAZO.USB
 
                 if (isCypressMCUOpen)
                 {
-                    UInt16 data = (UInt16)(data1 + (data2 << 8));
-                    return Cypress.Write_Command_PEC(2, pmbus_addr_int, register_code, data, true);
+                    return Cypress.WriteCommand_5023(byte_num, pmbus_addr_int, register_code, data1, data2, data3);
                 }
                 else if (isSiliconLabMCUOpen)
                 {
@@ -259,7 +258,7 @@ namespace MITAZO.USB
         }
 
         /// <summary>
-        /// On Cypress byte_data must hold at least 10 elements or indexing throws; the byte count
+        /// On Cypress byte_data is padded with zeros to the driver's 10 data slots; the byte count
         /// passed is byte_num plus 1, so 4 data bytes give 5.
         /// </summary>
         public bool BlockWrite(uint pmbus_addr_int, byte register_code, byte byte_num, byte[] byte_data, bool pec_en)
@@ -270,6 +269,7 @@ namespace MITAZO.USB
                 {
                     byte byte_count = (byte)(byte_num + 1);
                     byte data = 0;
+                    Array.Resize(ref byte_data, Math.Max(byte_data.Length, 10));
                     return Cypress.BolckWriteCommand((byte)(byte_count + data), pmbus_addr_int, register_code, byte_num, (byte_data[0]), (byte_data[1]), (byte_data[2]), (byte_data[3]), (byte_data[4]), (byte_data[5]), (byte_data[6]), (byte_data[7]), (byte_data[8]), (byte_data[9]));
                 }
                 else if (isSiliconLabMCUOpen)
@@ -378,18 +378,21 @@ namespace MITAZO.USB
         
         /// <summary>
         /// The Cypress path ignores register_code and instead tests bit 0 of a status word read
-        /// with 0xB7 and 0x21; it runs outside the lock.
+        /// with 0xB7 and 0x21.
         /// </summary>
         public byte ReadACK(uint pmbus_addr_int_temp, byte register_code)
         {
             if (isCypressMCUOpen)
             {
-                //Check Bus Status
-                if ((Cypress.ReadRegistersWordExt(pmbus_addr_int_temp, 0xB7, 0x21) & 0x0001) != 0x0001)
+                lock (this)
                 {
-                    return CY_ACK_FAILD;
+                    //Check Bus Status
+                    if ((Cypress.ReadRegistersWordExt(pmbus_addr_int_temp, 0xB7, 0x21) & 0x0001) != 0x0001)
+                    {
+                        return CY_ACK_FAILD;
+                    }
+                    return CY_ACK_SUCCESS;
                 }
-                return CY_ACK_SUCCESS;
             }
             else if (isSiliconLabMCUOpen)
             {
@@ -463,7 +466,7 @@ namespace MITAZO.USB
                 byte[] temp = new byte[25];
                 if (isCypressMCUOpen)
                 {
-                    Cypress.Read_Command_PEC(2, pmbus_addr_int, register_code, temp, true);
+                    Cypress.Read_Command_PEC(3, pmbus_addr_int, register_code, temp, true);
                     data = ((uint)temp[0] & 0xFF) + ((uint)(temp[1] & 0xFF) << 8) + ((uint)(temp[2] & 0xFF) << 16);
                 }
                 // This is a separate if rather than else-if, so with both flags set the Silicon

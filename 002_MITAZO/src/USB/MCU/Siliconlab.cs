@@ -411,12 +411,14 @@ namespace MITAZO.USB.MCU
                     if (ReadBuf[0] == 0xA4 && ReadBuf[1] != 0x00)
                     {
                         // Result holds the count byte plus the data bytes, plus the PEC byte when
-                        // enabled. For example, count 3 gives 4 bytes, or 5 with PEC.
+                        // enabled, as far as the reply holds them. For example, count 3 gives 4
+                        // bytes, or 5 with PEC; count 19 gives the 19 bytes after the echo.
                         int aa = ReadBuf[1] + 1;
                         if (pec_en)
                         {
                             aa = aa + 1;
                         }
+                        aa = Math.Min(aa, ReadBuf.Length - 1);
                         Blockdata = new byte[aa];
                         for (int i = 0; i < aa; i++)
                             Blockdata[i] = ReadBuf[i + 1];
