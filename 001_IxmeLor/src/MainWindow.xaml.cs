@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.ComponentModel;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -487,8 +488,7 @@ namespace IxmeLor
                 lock (this)
                 {
                     // The try/catch is outside this loop. Any exception from a dispatched action
-                    // ends the loop, and after that no more polling or requests run. One example
-                    // is text that Convert.ToByte cannot parse.
+                    // ends the loop, and after that no more polling or requests run.
                     while (IsRuning)
                     {
                         this.Dispatcher.Invoke((System.Threading.ThreadStart)(() =>
@@ -1021,6 +1021,7 @@ namespace IxmeLor
            // The interval is the comboBox_time index + 1 seconds, so index 0 gives 1 s. The Tick
            // only queues a ReadAll; the read itself runs on the monitor thread's next pass.
            mytimer.Interval = TimeSpan.FromSeconds(textDate);
+           mytimer.Tick -= new EventHandler(time_tick2);
            mytimer.Tick += new EventHandler(time_tick2);
            if (checkBox_en_timer.IsChecked == true)
            {
@@ -1177,19 +1178,27 @@ namespace IxmeLor
             if (result == true)
             {
                 string fileName = dlg.FileName;
-                System.IO.StreamReader reader = new System.IO.StreamReader(fileName);
+                using System.IO.StreamReader reader = new System.IO.StreamReader(fileName);
 
                 // The first three lines give REG00, REG01 and REG02 in order. Each line needs at
                 // least seven tab-separated fields, and the seventh is parsed as a decimal byte
-                // (0–255). A shorter file, a missing field or a non-numeric value throws out of
-                // this click handler.
-                for (int i = 0; i < 3; i++)
+                // (0–255). A shorter file, a missing field or a non-numeric value shows a message
+                // and changes nothing.
+                try
                 {
-                    dateline = reader.ReadLine();
-                    string[] rocky = new string[7];
-                    rocky = dateline.Split('\t');
-                    dateline = rocky[6];
-                    B[i] = byte.Parse(dateline);
+                    for (int i = 0; i < 3; i++)
+                    {
+                        dateline = reader.ReadLine();
+                        string[] rocky = new string[7];
+                        rocky = dateline.Split('\t');
+                        dateline = rocky[6];
+                        B[i] = byte.Parse(dateline);
+                    }
+                }
+                catch (Exception)
+                {
+                    MessageBox.Show("Please choose a file saved by Export");
+                    return;
                 }
               reader.Close();
 
@@ -1454,15 +1463,19 @@ namespace IxmeLor
             button_CopyIs = true;
         }
         /// <summary>
-        /// The text box must hold a binary string that fits in a byte. Otherwise Convert.ToByte
-        /// throws; because this runs inside the monitor thread's dispatch, that ends the monitor
-        /// loop.
+        /// The text box must hold a binary string that fits in a byte. Otherwise a message gives
+        /// the accepted range and nothing is written.
         /// </summary>
         private void button_Copy()
         {
 
             string result = textBox00.Text;
-            byte readbyte = Convert.ToByte(result, 2);
+            byte readbyte;
+            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
+            {
+                MessageBox.Show("Please enter 0 to 11111111");
+                return;
+            }
             pMBus.WriteByte(pmbus_addr, 0X00, readbyte);
 
         }
@@ -1479,7 +1492,12 @@ namespace IxmeLor
         {
 
             string result = textBox01.Text;
-            byte readbyte = Convert.ToByte(result, 2);
+            byte readbyte;
+            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
+            {
+                MessageBox.Show("Please enter 0 to 11111111");
+                return;
+            }
             pMBus.WriteByte(pmbus_addr, 0X01, readbyte);
         }
 
@@ -1492,7 +1510,12 @@ namespace IxmeLor
         {
 
             string result = textBox02.Text;
-            byte readbyte = Convert.ToByte(result, 2);
+            byte readbyte;
+            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
+            {
+                MessageBox.Show("Please enter 0 to 11111111");
+                return;
+            }
             pMBus.WriteByte(pmbus_addr, 0X02, readbyte);
         }
 
@@ -1538,19 +1561,32 @@ namespace IxmeLor
         }
 
         /// <summary>
-        /// Writes text boxes 00–02 to REG00–REG02 in order. A bad value in a later box throws after
-        /// the earlier registers have already been written.
+        /// Writes text boxes 00–02 to REG00–REG02 in order. A bad value in a later box stops the
+        /// writes after the earlier registers have already been written.
         /// </summary>
         private void buttonWriteAll1()
         {
             string result = textBox00.Text;
-            byte readbyte = Convert.ToByte(result, 2);
+            byte readbyte;
+            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
+            {
+                MessageBox.Show("Please enter 0 to 11111111");
+                return;
+            }
             pMBus.WriteByte(pmbus_addr, 0X00, readbyte);
             result = textBox01.Text;
-            readbyte = Convert.ToByte(result, 2);
+            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
+            {
+                MessageBox.Show("Please enter 0 to 11111111");
+                return;
+            }
             pMBus.WriteByte(pmbus_addr, 0X01, readbyte);
             result = textBox02.Text;
-            readbyte = Convert.ToByte(result, 2);
+            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
+            {
+                MessageBox.Show("Please enter 0 to 11111111");
+                return;
+            }
             pMBus.WriteByte(pmbus_addr, 0X02, readbyte);
         }
 
@@ -1700,6 +1736,7 @@ namespace IxmeLor
             // The interval is the Rate index + 1 seconds. Each tick queues the same bit-6 write as
             // WD_RST, and it waits behind any other pending request in the monitor loop.
             mytimer1.Interval = TimeSpan.FromSeconds(textDate);
+            mytimer1.Tick -= new EventHandler(time_tick1);
             mytimer1.Tick += new EventHandler(time_tick1);
             if (Watchdog_Auto_Reset.IsChecked == true)
             {
