@@ -1463,6 +1463,17 @@ namespace IxmeLor
             button_CopyIs = true;
         }
         /// <summary>
+        /// Parses a register text box's binary string into a byte. Text that is not binary or does
+        /// not fit in a byte shows the accepted range and gives false.
+        /// </summary>
+        private bool TryParseBinary(string text, out byte value)
+        {
+            if (byte.TryParse(text, NumberStyles.AllowBinarySpecifier, null, out value)) return true;
+            MessageBox.Show("Please enter 0 to 11111111");
+            return false;
+        }
+
+        /// <summary>
         /// The text box must hold a binary string that fits in a byte. Otherwise a message gives
         /// the accepted range and nothing is written.
         /// </summary>
@@ -1470,12 +1481,7 @@ namespace IxmeLor
         {
 
             string result = textBox00.Text;
-            byte readbyte;
-            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
-            {
-                MessageBox.Show("Please enter 0 to 11111111");
-                return;
-            }
+            if (!TryParseBinary(result, out byte readbyte)) return;
             pMBus.WriteByte(pmbus_addr, 0X00, readbyte);
 
         }
@@ -1492,12 +1498,7 @@ namespace IxmeLor
         {
 
             string result = textBox01.Text;
-            byte readbyte;
-            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
-            {
-                MessageBox.Show("Please enter 0 to 11111111");
-                return;
-            }
+            if (!TryParseBinary(result, out byte readbyte)) return;
             pMBus.WriteByte(pmbus_addr, 0X01, readbyte);
         }
 
@@ -1510,12 +1511,7 @@ namespace IxmeLor
         {
 
             string result = textBox02.Text;
-            byte readbyte;
-            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
-            {
-                MessageBox.Show("Please enter 0 to 11111111");
-                return;
-            }
+            if (!TryParseBinary(result, out byte readbyte)) return;
             pMBus.WriteByte(pmbus_addr, 0X02, readbyte);
         }
 
@@ -1567,26 +1563,13 @@ namespace IxmeLor
         private void buttonWriteAll1()
         {
             string result = textBox00.Text;
-            byte readbyte;
-            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
-            {
-                MessageBox.Show("Please enter 0 to 11111111");
-                return;
-            }
+            if (!TryParseBinary(result, out byte readbyte)) return;
             pMBus.WriteByte(pmbus_addr, 0X00, readbyte);
             result = textBox01.Text;
-            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
-            {
-                MessageBox.Show("Please enter 0 to 11111111");
-                return;
-            }
+            if (!TryParseBinary(result, out readbyte)) return;
             pMBus.WriteByte(pmbus_addr, 0X01, readbyte);
             result = textBox02.Text;
-            if (!byte.TryParse(result, NumberStyles.AllowBinarySpecifier, null, out readbyte))
-            {
-                MessageBox.Show("Please enter 0 to 11111111");
-                return;
-            }
+            if (!TryParseBinary(result, out readbyte)) return;
             pMBus.WriteByte(pmbus_addr, 0X02, readbyte);
         }
 
